@@ -694,10 +694,10 @@ namespace Pelbefen.TempAnalyse.Report
 
 
 			printf(plotSurface2D1);
-			// The gap-aware series are drawn only when Tables[0] has rows. Otherwise only the
+			// The gap-aware series are drawn only when Tables[1] has readings. Otherwise only the
 			// invisible placeholder is drawn, so the chart shows an empty 0–100 axis at the
 			// current time.
-			if(dataSet.Tables[0].Rows.Count>0) //当有中断
+			if(dataSet.Tables[1].Rows.Count>0) //当有读数
 				printf(dataSet, plotSurface2D1);
 			this.plotSurface2D1.Legend = new Legend();
 			this.plotSurface2D1.Legend.AttachTo(NPlot.PlotSurface2D.XAxisPosition.Top,NPlot.PlotSurface2D.YAxisPosition.Left);
