@@ -18,7 +18,19 @@ namespace Pelbefen.TempAnalyse.Report
         public static Variant CreateComInstance(string progID)
         {
             Variant variant = new Variant();
-            variant._objType = System.Type.GetTypeFromProgID(progID);
+            try
+            {
+                variant._objType = System.Type.GetTypeFromProgID(progID);
+            }
+            catch (NotImplementedException)
+            {
+                // A runtime without COM activation (Mono) takes the loaded class that carries this ProgId.
+                foreach (System.Reflection.Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
+                    foreach (System.Type type in assembly.GetTypes())
+                        foreach (ProgIdAttribute progId in type.GetCustomAttributes(typeof(ProgIdAttribute), false))
+                            if (progId.Value == progID)
+                                variant._objType = type;
+            }
             // GetTypeFromProgID returns null for an unregistered ProgID, and CreateInstance then
             // throws ArgumentNullException.
             variant._obj = Activator.CreateInstance(variant._objType);
