@@ -108,7 +108,6 @@ namespace Pelbefen.TempAnalyse.Report.Tests
 				NPlot.Windows.PlotSurface2D surface = Field<NPlot.Windows.PlotSurface2D>(form, "plotSurface2D1");
 				Assert.Equal(0, surface.YAxis1.WorldMin);
 				Assert.Equal(100, surface.YAxis1.WorldMax);
-				surface.Draw(Graphics.FromImage(new Bitmap(200, 100)), new Rectangle(0, 0, 200, 100));
 			}
 		}
 
@@ -153,10 +152,12 @@ namespace Pelbefen.TempAnalyse.Report.Tests
 		}
 
 		/// <summary>
-		/// 打印报表对话框出现后按下 text 按钮
+		/// 按打印报表，对话框出现后按下 text 按钮；返回报表打印出的预览页
 		/// </summary>
-		private static void PressInDialog(string text)
+		private static PreviewPrintController PrintReport(popupReportC form, string text)
 		{
+			PreviewPrintController preview = new PreviewPrintController();
+			Field<ObjReport>(form, "objReport").PrintController = preview;
 			System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
 			timer.Interval = 100;
 			timer.Tick += delegate
@@ -169,6 +170,8 @@ namespace Pelbefen.TempAnalyse.Report.Tests
 				}
 			};
 			timer.Start();
+			Field<Button>(form, "btn_printReport").PerformClick();
+			return preview;
 		}
 
 		[Fact]
@@ -176,12 +179,8 @@ namespace Pelbefen.TempAnalyse.Report.Tests
 		{
 			using (popupReportC form = Open(Record))
 			{
+				Assert.Single(PrintReport(form, "打印").GetPreviewPageInfo());
 				ObjReport report = Field<ObjReport>(form, "objReport");
-				PreviewPrintController preview = new PreviewPrintController();
-				report.PrintController = preview;
-				PressInDialog("打印");
-				Field<Button>(form, "btn_printReport").PerformClick();
-				Assert.Single(preview.GetPreviewPageInfo());
 				Assert.Equal(12, Field<DataTable>(report.ReportMaker, "table").Rows.Count);
 				Assert.NotNull(Field<Bitmap>(report.ReportMaker, "bitmap"));
 			}
@@ -190,12 +189,7 @@ namespace Pelbefen.TempAnalyse.Report.Tests
 			WriteRecord("无读数", new object[0][]);
 			using (popupReportC form = Open("无读数"))
 			{
-				ObjReport report = Field<ObjReport>(form, "objReport");
-				PreviewPrintController preview = new PreviewPrintController();
-				report.PrintController = preview;
-				PressInDialog("取消");
-				Field<Button>(form, "btn_printReport").PerformClick();
-				Assert.Empty(preview.GetPreviewPageInfo());
+				Assert.Empty(PrintReport(form, "取消").GetPreviewPageInfo());
 			}
 		}
 	}

@@ -41,11 +41,15 @@ namespace Excel
 				if (!visible)
 					return;
 				Console.WriteLine("打开的工作簿：" + Workbooks.Opened);
-				for (int row = 1; row <= (rows.Count == 0 ? 0 : rows.Keys.Max()); row++)
+				int lastRow = rows.Count == 0 ? 0 : rows.Keys.Max();
+				for (int row = 1; row <= lastRow; row++)
 				{
-					Dictionary<int, Cell> cells = rows.ContainsKey(row) ? rows[row] : new Dictionary<int, Cell>();
-					Console.WriteLine(string.Join("\t", Enumerable.Range(1, cells.Count == 0 ? 0 : cells.Keys.Max())
-						.Select(column => cells.ContainsKey(column) ? Convert.ToString(cells[column].Value) : "")));
+					Dictionary<int, Cell> cells;
+					rows.TryGetValue(row, out cells);
+					string[] values = new string[cells == null ? 0 : cells.Keys.Max()];
+					for (int column = 1; column <= values.Length; column++)
+						values[column - 1] = cells.ContainsKey(column) ? Convert.ToString(cells[column].Value) : "";
+					Console.WriteLine(string.Join("\t", values));
 				}
 			}
 		}
