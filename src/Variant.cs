@@ -103,11 +103,11 @@ namespace Pelbefen.TempAnalyse.Report
             {
                 try
                 {
-                    // For COM the new value goes first and the index arguments follow it. With
-                    // parameters {2}, para is {value, 2}.
+                    // For SetProperty the index arguments go first and the new value follows
+                    // them. With parameters {2}, para is {2, value}.
                     object[] para = new object[parameters.Length + 1];
-                    Array.Copy(parameters, 0, para, 1, parameters.Length);
-                    para[0] = value;
+                    Array.Copy(parameters, 0, para, 0, parameters.Length);
+                    para[parameters.Length] = value;
                     _objType.InvokeMember(propertyName, System.Reflection.BindingFlags.SetProperty, null, _obj, para);
                 }
                 catch
@@ -126,15 +126,17 @@ namespace Pelbefen.TempAnalyse.Report
                         {
                             // Null is passed through unconverted, and interface-typed properties
                             // take the value as is, because Convert.ChangeType cannot target an
-                            // interface. Other values are converted to the property type first, so
-                            // a string "12" becomes 12 for an int property.
-                            pi.SetValue(_obj, value == null ? null : pi.PropertyType.IsInterface ? value : Convert.ChangeType(value, pi.PropertyType), parameters);
+                            // interface. Other values are converted to the property type first (for
+                            // int? to int, an enum from its name or number), so a string "12"
+                            // becomes 12 for an int property.
+                            System.Type targetType = Nullable.GetUnderlyingType(pi.PropertyType) ?? pi.PropertyType;
+                            pi.SetValue(_obj, value == null ? null : pi.PropertyType.IsInterface ? value : targetType.IsEnum ? Enum.Parse(targetType, value.ToString()) : Convert.ChangeType(value, targetType), parameters);
                         }
                         catch (Exception ex)
                         {
                             throw new Exception(
                                 string.Format("设置属性{0}时出错！属性的类型是{1}值的类型是{2} 错误信息：{3}",
-                                pi.Name, pi.PropertyType.FullName, value.GetType().FullName, ex.InnerException == null ? ex.Message : ex.InnerException.Message));
+                                pi.Name, pi.PropertyType.FullName, value == null ? "null" : value.GetType().FullName, ex.InnerException == null ? ex.Message : ex.InnerException.Message));
                         }
 
                     }

@@ -1,10 +1,13 @@
 namespace Pelbefen.TempAnalyse.Report.Tests
 {
 	using System;
+	using System.Collections;
 	using System.Data;
 	using System.Drawing;
 	using System.Drawing.Printing;
 	using System.Linq;
+	using System.Runtime.CompilerServices;
+	using System.Runtime.InteropServices;
 	using System.Windows.Forms;
 	using Pelbefen.TempAnalyse.BusinessEntity;
 	using Pelbefen.TempAnalyse.BusinessEntity.BizModel;
@@ -74,6 +77,33 @@ namespace Pelbefen.TempAnalyse.Report.Tests
 			Assert.Null(label.Tag);
 			variant["TabIndex"] = "12";
 			Assert.Equal(12, label.TabIndex);
+			variant["Dock"] = "Fill";
+			Assert.Equal(DockStyle.Fill, label.Dock);
+			Sheet sheet = new Sheet();
+			Variant.CreateInstance(sheet)["Width"] = "12";
+			Assert.Equal(12, sheet.Width);
+		}
+
+		[ProgId("popupReport.Tests.Sheet")]
+		public class Sheet
+		{
+			private Hashtable cells = new Hashtable();
+			public int? Width { get; set; }
+
+			[IndexerName("Cells")]
+			public object this[int row, int column]
+			{
+				get { return cells[row * 100 + column]; }
+				set { cells[row * 100 + column] = value; }
+			}
+		}
+
+		[Fact]
+		public void Variant_SetPropertyValue_PutsTheIndexBeforeTheValueOnComObjects()
+		{
+			Variant sheet = Variant.CreateComInstance("popupReport.Tests.Sheet");
+			sheet["Cells", 2, 3] = "x";
+			Assert.Equal("x", sheet["Cells", 2, 3]);
 		}
 
 		[Fact]
