@@ -420,6 +420,7 @@ namespace Pelbefen.TempAnalyse.Report
 				else
 				{
 					this.Cursor = Cursors.AppStarting;
+					this.button1.Enabled = false;
 					// The header is written on the UI thread before the body thread starts. The
 					// body depends on the rowIndex that the header leaves behind.
 					addExcelHeader();
@@ -436,6 +437,10 @@ namespace Pelbefen.TempAnalyse.Report
 			catch(System.ArgumentNullException)
 			{
 				MessageBox.Show("您没有安装EXCEL");
+			}
+			catch(System.IO.IOException ex)
+			{
+				MessageBox.Show("导出出现异常" + ex.Message,"错误");
 			}
 		}
 
@@ -552,7 +557,8 @@ namespace Pelbefen.TempAnalyse.Report
 			// what the window shows.
 			Bitmap bitMap = new Bitmap(this.plotSurface2D1.Width,this.plotSurface2D1.Height);
 			Size printSize = new Size(this.plotSurface2D1.Width,this.plotSurface2D1.Height);
-			plotSurface2D1.Draw(Graphics.FromImage(bitMap),new Rectangle(new Point(0,0),printSize));
+			using(Graphics graphics = Graphics.FromImage(bitMap))
+				plotSurface2D1.Draw(graphics,new Rectangle(new Point(0,0),printSize));
 
 			this.printDocument.ReportMaker = new ReportInterface(dataSet.Tables[1],bitMap, record,RoomNo);
 
@@ -640,7 +646,9 @@ namespace Pelbefen.TempAnalyse.Report
 				}
 			}
 			excel["Visible"] = true;
-			this.Cursor = Cursors.Default;
+			// Controls belong to the UI thread, so the cursor and the export button are reset there.
+			if(this.IsHandleCreated)
+				this.BeginInvoke(new MethodInvoker(delegate { this.Cursor = Cursors.Default; this.button1.Enabled = true; }));
 			excel["UserControl"] = true;
 			// Abort is called on the thread that is running this method, so this line ends the
 			// method here.
@@ -654,8 +662,7 @@ namespace Pelbefen.TempAnalyse.Report
 			rowIndex = 3;
 			colIndex = 0;
 
-			object objTemp1 = Variant.CreateInstance(excel["Caption"]);
-			objTemp1 = record;
+			excel["Caption"] = record;
 
 			//写如表头信息
 			Variant cell0 = Variant.CreateInstance(excel["Cells", 1, 1]);
@@ -871,7 +878,8 @@ namespace Pelbefen.TempAnalyse.Report
 
 			Size printSize = new Size(this.plotSurface2D1.Width,this.plotSurface2D1.Height);
 			Bitmap bitMap = new Bitmap(printSize.Width,printSize.Height);
-			plotSurface2D1.Draw(Graphics.FromImage(bitMap),new Rectangle(new Point(0,0),printSize));
+			using(Graphics graphics = Graphics.FromImage(bitMap))
+				plotSurface2D1.Draw(graphics,new Rectangle(new Point(0,0),printSize));
 
 			printDialog.Document.Image = bitMap;
 

@@ -101,7 +101,7 @@ namespace Pelbefen.TempAnalyse.Report.Tests
 				Assert.Equal(2, Field<ListView>(form, "listView1").Items.Count);
 			}
 
-			WriteRecord("无读数", new object[0][]);
+			WriteRecord("无读数", new object[0][], start, start.AddMinutes(5));
 			using (popupReportC form = Open("无读数"))
 			{
 				Assert.Empty(Field<ListView>(form, "listView1").Items);
@@ -134,6 +134,8 @@ namespace Pelbefen.TempAnalyse.Report.Tests
 						Console.SetOut(output);
 						Field<Button>(form, "button1").PerformClick();
 						Field<Thread>(form, "thread").Join();
+						// 导出结束后在界面线程上恢复按钮
+						Application.DoEvents();
 						string[] lines = output.ToString().Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
 						Assert.Equal(1 + 3 + 12, lines.Length);
 						Assert.Equal("单号  " + Record, lines[1]);
