@@ -376,7 +376,7 @@ namespace Pelbefen.TempAnalyse.Report
 				ListViewItem listItem = GetListItem(dataRow);
 				this.listView1.Items.Add(listItem);
 			}
-			printf(dataSet);
+			DrawChart(dataSet);
 			lxl_roomno.Text=RoomNo+"号处理库";
 		}
 
@@ -686,7 +686,7 @@ namespace Pelbefen.TempAnalyse.Report
 		{
 			this.DoprintPre();	
 		}
-		private void printf(DataSet dataSet)
+		private void DrawChart(DataSet dataSet)
 		{
 			/*时间序列设置*/ 
 			this.plotSurface2D1.Clear();
@@ -700,12 +700,12 @@ namespace Pelbefen.TempAnalyse.Report
 
 
 
-			printf(plotSurface2D1);
+			DrawEmptyAxes(plotSurface2D1);
 			// The gap-aware series are drawn only when Tables[1] has readings. Otherwise only the
 			// invisible placeholder is drawn, so the chart shows an empty 0–100 axis at the
 			// current time.
 			if(dataSet.Tables[1].Rows.Count>0) //当有读数
-				printf(dataSet, plotSurface2D1);
+				DrawReadings(dataSet, plotSurface2D1);
 			this.plotSurface2D1.Legend = new Legend();
 			this.plotSurface2D1.Legend.AttachTo(NPlot.PlotSurface2D.XAxisPosition.Top,NPlot.PlotSurface2D.YAxisPosition.Left);
 			this.plotSurface2D1.PlotBackColor=Color.Beige;
@@ -720,7 +720,7 @@ namespace Pelbefen.TempAnalyse.Report
 		/// This adds one white, unlisted point at the current time. The axes are then set to 0–100
 		/// around now, so the surface has axes even before any data is added.
 		/// </summary>
-		private void printf(NPlot.Windows.PlotSurface2D plotSurface)
+		private void DrawEmptyAxes(NPlot.Windows.PlotSurface2D plotSurface)
 		{
 
 			LinePlot sampleLinePlot = new LinePlot();
@@ -738,7 +738,7 @@ namespace Pelbefen.TempAnalyse.Report
 			plotSurface.YAxis1.WorldMax = 100;
 		}
 
-		private void printf(DataSet dataSet, NPlot.Windows.PlotSurface2D plotSurface)
+		private void DrawReadings(DataSet dataSet, NPlot.Windows.PlotSurface2D plotSurface)
 		{
 			Hashtable linePlotList = new Hashtable();
 			double maxValue = Double.MinValue;
