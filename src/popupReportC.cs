@@ -288,7 +288,7 @@ namespace Pelbefen.TempAnalyse.Report
 			this.Cursor = Cursors.AppStarting;
 			excelObj = Variant.CreateComInstance("Excel.Application");
 			Variant workBooks = Variant.CreateInstance(excelObj["Workbooks"]);
-			Variant wkb = Variant.CreateInstance(workBooks.InvokeMethod("Add", true));
+			workBooks.InvokeMethod("Add", true);
 			int colIndex = 1;
 			foreach(DataColumn dataColumn in dataSet.Tables[1].Columns)
 			{
@@ -399,17 +399,16 @@ namespace Pelbefen.TempAnalyse.Report
 				{
 					System.IO.File.SetAttributes(tempFile, System.IO.FileAttributes.Normal);
 					System.IO.File.Delete(tempFile);
-					System.IO.File.Copy(Config.CurrentDirectory+"\\data\\normal.xls", Config.CurrentDirectory +"\\rule\\temp.xls",false);
+					System.IO.File.Copy(Config.CurrentDirectory+"\\data\\normal.xls", tempFile,false);
 				}
 				else
 				{
 					//复制模板 生成应用程序用的临时文件。
-					System.IO.File.Copy(Config.CurrentDirectory+"\\data\\normal.xls", Config.CurrentDirectory +"\\rule\\temp.xls",false);
+					System.IO.File.Copy(Config.CurrentDirectory+"\\data\\normal.xls", tempFile,false);
 				}
-				tempFile = Config.CurrentDirectory +"\\rule\\temp.xls";
 
 				Variant workBooks = Variant.CreateInstance(excel["Workbooks"]);
-				Variant wkb = Variant.CreateInstance(workBooks.InvokeMethod("Open",tempFile));
+				workBooks.InvokeMethod("Open",tempFile);
 
 				// This check runs after Workbooks.Open has already used excel. A missing Excel
 				// therefore surfaces through the COMException catch below, not here.
@@ -577,11 +576,11 @@ namespace Pelbefen.TempAnalyse.Report
 			}
 			catch(InvalidPrinterException ex)
 			{
-				MessageBox.Show((ex as InvalidPrinterException).Message,"错误");
+				MessageBox.Show(ex.Message,"错误");
 			}
 			catch(Exception ex)
 			{
-				MessageBox.Show("打印出现异常" + (ex as Exception).Message,"错误Exception");
+				MessageBox.Show("打印出现异常" + ex.Message,"错误Exception");
 			}
 			finally
 			{
@@ -892,7 +891,7 @@ namespace Pelbefen.TempAnalyse.Report
 				}
 				catch(Exception ex)
 				{
-					MessageBox.Show("打印出现异常" + (ex as Exception).Message,"错误Exception");
+					MessageBox.Show("打印出现异常" + ex.Message,"错误Exception");
 				}
 			}	
 		}
