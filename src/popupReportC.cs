@@ -472,8 +472,8 @@ namespace Pelbefen.TempAnalyse.Report
 
 
 
-			float ytop = 100;
-			float ybottom = 0;
+			float minValue = 100;
+			float maxValue = 0;
 
 			//获取纵坐标数据及纵坐标最大/小值
 			for(int i = 0; i < colCount; ++ i)
@@ -497,32 +497,32 @@ namespace Pelbefen.TempAnalyse.Report
 							YPos[i][j]=0;
 						}
 					}
-					// Despite their names, ytop keeps the smaller of 100 and the lowest reading,
-					// and ybottom keeps the larger of 0 and the highest reading. The axis then
+					// minValue keeps the smaller of 100 and the lowest reading, and maxValue
+					// keeps the larger of 0 and the highest reading. The axis then
 					// pads each of them by 5 unless the value was never moved.
-					ytop = ytop<YPos[i][j] ? ytop :YPos[i][j];
-					ybottom = ybottom>YPos[i][j] ? ybottom : YPos[i][j];
+					minValue = minValue<YPos[i][j] ? minValue :YPos[i][j];
+					maxValue = maxValue>YPos[i][j] ? maxValue : YPos[i][j];
 				}
 			}
 
-			LinePlot[] t = new LinePlot[colCount];
+			LinePlot[] linePlots = new LinePlot[colCount];
 			if(rowCount>0)
 			{
 				for(int i = 0; i < colCount; ++ i)
 				{
-					t[i] = new LinePlot();
-					t[i].AbscissaData = XPos;
-					t[i].OrdinateData = YPos[i];
-					t[i].Color = DegreeStuct.getColor(i);
-					t[i].Pen.Width = 2.0f;
-					t[i].Label = pTable.Columns[i+1].ColumnName;		
-					this.plotSurface2D1.Add(t[i]);
+					linePlots[i] = new LinePlot();
+					linePlots[i].AbscissaData = XPos;
+					linePlots[i].OrdinateData = YPos[i];
+					linePlots[i].Color = DegreeStuct.getColor(i);
+					linePlots[i].Pen.Width = 2.0f;
+					linePlots[i].Label = pTable.Columns[i+1].ColumnName;		
+					this.plotSurface2D1.Add(linePlots[i]);
 				}			
 				this.plotSurface2D1.XAxis1.WorldMin = XPos[0].Ticks;
 				this.plotSurface2D1.XAxis1.WorldMax = XPos[XPos.Length-1].Ticks;
 				this.plotSurface2D1.XAxis1.NumberFormat = "HH:MM";
-				this.plotSurface2D1.YAxis1.WorldMin = ytop==100?0:ytop - 5;
-				this.plotSurface2D1.YAxis1.WorldMax = ybottom==0?100:ybottom + 5;
+				this.plotSurface2D1.YAxis1.WorldMin = minValue==100?0:minValue - 5;
+				this.plotSurface2D1.YAxis1.WorldMax = maxValue==0?100:maxValue + 5;
 			}
 			else
 			{
